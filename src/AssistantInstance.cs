@@ -80,7 +80,7 @@ public class AssistantInstance : MonoBehaviour
 
     public void _OnFireButtonPressed()
     {
-        DeskManager assistantDesk = Singleton<GameManager>.GetInstance().AssistantDesk;
+        AssistantDesk assistantDesk = Singleton<GameManager>.GetInstance().AssistantDesk;
         // The menu hides only if firing succeeded.
         if (assistantDesk.FireAssistant(deskPosition))
         {

@@ -157,8 +157,8 @@ public class GameManager : Singleton<GameManager>
 		int dayLength = tutorialCompleted > 2 ? hoursPerDay : hoursTutorial;
 		InnerLoop(dayLength);
 		// Checked after the loop each frame; GameEnd disables this component so the win transition
-		// starts only once.
-		if (currentDay >= totalDays)
+		// starts only once, and a loss in this frame's DayEnd is not turned into a win.
+		if (enabled && currentDay >= totalDays)
 		{
 			Debug.Log("Reached total days limit.");
 			Debug.Log("You made it!");

@@ -1,0 +1,7 @@
+public enum HiringStatus
+{
+    Candidate,
+    Accepted,
+    Rejected,
+    Hired
+}
