@@ -79,14 +79,7 @@ namespace UnityEngine
         internal static void LoadScene(string scene)
         {
             if (inFrame) { pendingScene = scene; return; }
-            List<GameObject> all = objects.ToList();
-            foreach (GameObject o in all)
-                foreach (Behaviour b in o.components.OfType<Behaviour>()) SetLive(b, false);
-            foreach (GameObject o in all)
-                foreach (Behaviour b in o.components.OfType<Behaviour>()) if (b.awake) Call(b, "OnDestroy");
-            foreach (GameObject o in all) { o.destroyed = true; o.components.ForEach(c => c.destroyed = true); }
-            objects.Clear();
-            routines.Clear();
+            DestroyAll(objects.ToList());
             destroyQueue.Clear();
             LeanTween.reset();
             SceneManager.builders[scene]();
@@ -168,17 +161,8 @@ namespace UnityEngine
             if (o.destroyed) return;
             if (o is GameObject go)
             {
-                List<GameObject> tree = Tree(go).ToList();
-                foreach (Behaviour b in tree.SelectMany(g => g.components.OfType<Behaviour>())) SetLive(b, false);
-                foreach (Behaviour b in tree.SelectMany(g => g.components.OfType<Behaviour>())) if (b.awake) Call(b, "OnDestroy");
                 go.transform.parent?.children.Remove(go.transform);
-                foreach (GameObject g in tree)
-                {
-                    g.destroyed = true;
-                    g.components.ForEach(c => c.destroyed = true);
-                    objects.Remove(g);
-                    routines.RemoveAll(r => ReferenceEquals(r.owner.gameObject, g));
-                }
+                DestroyAll(Tree(go).ToList());
             }
             else if (o is Component c)
             {
@@ -192,6 +176,21 @@ namespace UnityEngine
                 routines.RemoveAll(r => ReferenceEquals(r.owner, c));
             }
             else o.destroyed = true;
+        }
+
+        // Every object is switched off before any is destroyed, so OnDisable still finds the others.
+        static void DestroyAll(List<GameObject> all)
+        {
+            List<Behaviour> behaviours = all.SelectMany(g => g.components.OfType<Behaviour>()).ToList();
+            behaviours.ForEach(b => SetLive(b, false));
+            foreach (Behaviour b in behaviours) if (b.awake) Call(b, "OnDestroy");
+            foreach (GameObject g in all)
+            {
+                g.destroyed = true;
+                g.components.ForEach(c => c.destroyed = true);
+                objects.Remove(g);
+                routines.RemoveAll(r => ReferenceEquals(r.owner.gameObject, g));
+            }
         }
 
         static IEnumerable<GameObject> Tree(GameObject o) =>
