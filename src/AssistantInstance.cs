@@ -50,7 +50,7 @@ public class AssistantInstance : MonoBehaviour
     {
         var mouse = Mouse.current;
         var position = mouse.position.ReadValue();
-        if (!mouse.rightButton.wasPressedThisFrame)
+        if (!mouse.rightButton.wasPressedThisFrame && !mouse.leftButton.wasPressedThisFrame)
         {
             return;
         }
@@ -62,7 +62,7 @@ public class AssistantInstance : MonoBehaviour
         {
             fire_button.SetActive(false);
         }
-        else
+        else if (mouse.rightButton.wasPressedThisFrame)
         {
             bool willBeActive = (inButtonBounds || inMenuBounds);
             // The menu can only open while a portrait with a mouth is shown.

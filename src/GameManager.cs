@@ -347,7 +347,8 @@ public class GameManager : Singleton<GameManager>
 	public void OnApproved()
 	{
 		// Approving a CV only queues the person for tomorrow's interview; hiring happens only when
-		// approving in the interview phase.
+		// approving in the interview phase. A decision already made this hour is kept.
+		if(evaluated) return;
 		if(currentPhase == DayPhase.EvaluatingCV)
 		{
 			CVsApproved.Add(newPerson);
@@ -366,7 +367,7 @@ public class GameManager : Singleton<GameManager>
 	
 	public void OnRejected()
 	{
-		if(currentPhase != DayPhase.EvaluatingCV && currentPhase != DayPhase.EvaluationgInterview) return;
+		if(evaluated || currentPhase != DayPhase.EvaluatingCV && currentPhase != DayPhase.EvaluationgInterview) return;
 		newPerson.Status = HiringStatus.Rejected;
 		evaluated = true;
 		AudioManager.PlaySound(AudioLibrarySounds.CV_Rejected);

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 
 public static class ListUtils
 {
+    // One System.Random for all calls, so lists shuffled in quick succession get independent orders.
+    private static readonly System.Random rng = new System.Random();
+
     /// <summary>
     /// Fisher-Yates shuffle in place; lists of 0 or 1 items stay unchanged.
     /// </summary>
     public static void Shuffle<T>(this IList<T> list) 
     {
-        // A new System.Random is created on each call, with no seed given.
-        System.Random rng = new System.Random();
         int n = list.Count;
         while (n > 1) 
         {

@@ -185,6 +185,9 @@ public class JobTests
 		p.Command("fire 1");
 		Assert.Equal("Mara Quill", Desk(1).Name);
 		Assert.Contains("[Desk 1] Mara Quill", Look(p));
+		Assert.Contains("[FireButton] Fire", Look(p));
+		p.Command("click");
+		Assert.DoesNotContain("[FireButton] Fire", Look(p));
 	}
 
 	[Fact]
