@@ -81,18 +81,34 @@ namespace UnityEngine
             }
         }
 
-        // The parent's rect in screen space; a rect with no rect parent (the canvas) spans the screen.
-        Rect ParentRect => _parent is RectTransform p ? p.WorldRect : new Rect(0, 0, Screen.width, Screen.height);
-
-        Vector2 AnchorMin => ParentRect.min + Vector2.Scale(ParentRect.size, anchorMin);
-        Vector2 AnchorMax => ParentRect.min + Vector2.Scale(ParentRect.size, anchorMax);
+        // The anchors' corners in screen space, from the parent's rect, which is read once; a rect
+        // with no rect parent (the canvas) spans the screen.
+        (Vector2 min, Vector2 max) Anchors
+        {
+            get
+            {
+                Rect parent = _parent is RectTransform p ? p.WorldRect : new Rect(0, 0, Screen.width, Screen.height);
+                return (parent.min + Vector2.Scale(parent.size, anchorMin), parent.min + Vector2.Scale(parent.size, anchorMax));
+            }
+        }
 
         internal Rect WorldRect
         {
             get
             {
-                Vector2 min = AnchorMin + offsetMin, max = AnchorMax + offsetMax;
+                var anchors = Anchors;
+                Vector2 min = anchors.min + offsetMin, max = anchors.max + offsetMax;
                 return new Rect(min.x, min.y, max.x - min.x, max.y - min.y);
+            }
+        }
+
+        // Where the anchored position is measured from.
+        Vector2 Reference
+        {
+            get
+            {
+                var anchors = Anchors;
+                return anchors.min + Vector2.Scale(anchors.max - anchors.min, pivot);
             }
         }
 
@@ -101,12 +117,12 @@ namespace UnityEngine
         {
             get
             {
-                Vector2 reference = AnchorMin + Vector2.Scale(AnchorMax - AnchorMin, pivot);
+                Vector2 reference = Reference;
                 return new Vector3(reference.x + anchoredPosition.x, reference.y + anchoredPosition.y, localPosition.z);
             }
             set
             {
-                Vector2 reference = AnchorMin + Vector2.Scale(AnchorMax - AnchorMin, pivot);
+                Vector2 reference = Reference;
                 anchoredPosition = new Vector2(value.x - reference.x, value.y - reference.y);
                 localPosition.z = value.z;
             }
