@@ -105,10 +105,10 @@ public class EventManager : Singleton<EventManager> {
             }
             else if (decision == 3)
             {
-                var anotherPerson = hiredPeople.FindAll(p => p.IsDemon && p.Faction == DemonFaction.Blood);
-                if (anotherPerson.Count > 0)
+                var sameFactionDemons = hiredPeople.FindAll(p => p.IsDemon && p.Faction == DemonFaction.Blood);
+                if (sameFactionDemons.Count > 0)
                 {
-                    var victim = anotherPerson[UnityEngine.Random.Range(0, anotherPerson.Count)];
+                    var victim = sameFactionDemons[UnityEngine.Random.Range(0, sameFactionDemons.Count)];
                     Singleton<GameManager>.GetInstance().Backlog.Remove(victim);
                     _eventsHappened.Add($"A hired Blood Demon has been killed in a rival faction's retaliation: {victim.Name}!");
                     Debug.Log($"Person {victim.Name} has been removed from hired people due to Blood Demon event.");
@@ -166,10 +166,10 @@ public class EventManager : Singleton<EventManager> {
             }
             else if (decision == 3)
             {
-                var anotherPerson = hiredPeople.FindAll(p => p.IsDemon && p.Faction == DemonFaction.Death);
-                if (anotherPerson.Count > 0)
+                var sameFactionDemons = hiredPeople.FindAll(p => p.IsDemon && p.Faction == DemonFaction.Death);
+                if (sameFactionDemons.Count > 0)
                 {
-                    var victim = anotherPerson[UnityEngine.Random.Range(0, anotherPerson.Count)];
+                    var victim = sameFactionDemons[UnityEngine.Random.Range(0, sameFactionDemons.Count)];
                     Singleton<GameManager>.GetInstance().Backlog.Remove(victim);
                     _eventsHappened.Add($"A hired Death Demon has been killed in a rival faction's retaliation: {victim.Name}!");
                     Debug.Log($"Person {victim.Name} has been removed from hired people due to Death Demon event.");
@@ -228,10 +228,10 @@ public class EventManager : Singleton<EventManager> {
             }
             else if (decision == 3)
             {
-                var anotherPerson = hiredPeople.FindAll(p => p.IsDemon && p.Faction == DemonFaction.Mind);
-                if (anotherPerson.Count > 0)
+                var sameFactionDemons = hiredPeople.FindAll(p => p.IsDemon && p.Faction == DemonFaction.Mind);
+                if (sameFactionDemons.Count > 0)
                 {
-                    var victim = anotherPerson[UnityEngine.Random.Range(0, anotherPerson.Count)];
+                    var victim = sameFactionDemons[UnityEngine.Random.Range(0, sameFactionDemons.Count)];
                     Singleton<GameManager>.GetInstance().Backlog.Remove(victim);
                     _eventsHappened.Add($"A hired Mind Demon has been killed in a rival faction's retaliation: {victim.Name}!");
                     Debug.Log($"Person {victim.Name} has been removed from hired people due to Mind Demon event.");
@@ -288,10 +288,10 @@ public class EventManager : Singleton<EventManager> {
             }
             else if (decision == 3)
             {
-                var anotherPerson = hiredPeople.FindAll(p => p.IsDemon && p.Faction == DemonFaction.Lust);
-                if (anotherPerson.Count > 0)
+                var sameFactionDemons = hiredPeople.FindAll(p => p.IsDemon && p.Faction == DemonFaction.Lust);
+                if (sameFactionDemons.Count > 0)
                 {
-                    var victim = anotherPerson[UnityEngine.Random.Range(0, anotherPerson.Count)];
+                    var victim = sameFactionDemons[UnityEngine.Random.Range(0, sameFactionDemons.Count)];
                     Singleton<GameManager>.GetInstance().Backlog.Remove(victim);
                     _eventsHappened.Add($"A hired Lust Demon has been killed in a rival faction's retaliation: {victim.Name}!");
                     Debug.Log($"Person {victim.Name} has been removed from hired people due to Lust Demon event.");

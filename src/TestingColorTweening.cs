@@ -4,7 +4,7 @@ public class TestingColorTweening : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        LeanTween.value(gameObject, Color.red, Color.green, 1).setOnUpdate(OnTweenUpdate).setOnUpdateParam(new object[] { "2".ToString() });
+        LeanTween.value(gameObject, Color.red, Color.green, 1).setOnUpdate(OnTweenUpdate).setOnUpdateParam(new object[] { "2" });
     }
 
     private void OnTweenUpdate(Color update, object obj)

@@ -131,7 +131,7 @@ public class UIController : Singleton<UIController>
             Drag d = go.GetComponent<Drag>();
             if (d) {
                 // snap back to its original position
-                go.transform.position = go.GetComponent<Drag>().startPosition;
+                go.transform.position = d.startPosition;
                 d.thisImage.raycastTarget = true;
                 d.canBeMoved = true;
             }
@@ -170,15 +170,15 @@ public class UIController : Singleton<UIController>
 
         Vector2 endPos = rt.anchoredPosition;
         rt.anchoredPosition = endPos + Vector2.up * 600f;
-        rt.transform.localScale = Vector3.one * 0.9f;
-        rt.transform.rotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-12f, 12f));
+        rt.localScale = Vector3.one * 0.9f;
+        rt.rotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-12f, 12f));
 
         LeanTween.move(rt, endPos, 0.4f).setEaseOutBack();
         LeanTween.scale(rt, Vector3.one, 0.4f).setEaseOutBack();
         LeanTween.rotateZ(rt.gameObject, 0, 0.4f).setEaseOutBack();
     }
 
-    private void OnInitialAssistantsGenerated(System.Collections.Generic.List<Person> assistants) {
+    private void OnInitialAssistantsGenerated(List<Person> assistants) {
         // Indexed by the size of the serialized array, so the generated list must hold at least
         // that many assistants.
         for(int i = 0; i < _assitants.Length; i++){
