@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using TMPro;
@@ -107,7 +108,7 @@ public class Player
                 output.WriteLine($"[{(text.name is "Label" or "Text" or "Name" ? text.transform.parent.name : text.name)}] {text.text.TrimEnd()}");
     }
 
-    static System.Collections.Generic.IEnumerable<GameObject> Tree(GameObject o) =>
+    static IEnumerable<GameObject> Tree(GameObject o) =>
         Enumerable.Range(0, o.transform.childCount).SelectMany(i => Tree(o.transform.GetChild(i).gameObject)).Prepend(o);
 
     static Vector2 Center(GameObject target)

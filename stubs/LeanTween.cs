@@ -71,9 +71,9 @@ public class LeanTween
     }
 
     // At k = 1 the end value is exact.
-    static float L(float a, float b, float k) => k == 1 ? b : a + (b - a) * k;
-    static Vector3 L(Vector3 a, Vector3 b, float k) => new Vector3(L(a.x, b.x, k), L(a.y, b.y, k), L(a.z, b.z, k));
-    static Color L(Color a, Color b, float k) => new Color(L(a.r, b.r, k), L(a.g, b.g, k), L(a.b, b.b, k), L(a.a, b.a, k));
+    static float Lerp(float a, float b, float k) => k == 1 ? b : a + (b - a) * k;
+    static Vector3 Lerp(Vector3 a, Vector3 b, float k) => new Vector3(Lerp(a.x, b.x, k), Lerp(a.y, b.y, k), Lerp(a.z, b.z, k));
+    static Color Lerp(Color a, Color b, float k) => new Color(Lerp(a.r, b.r, k), Lerp(a.g, b.g, k), Lerp(a.b, b.b, k), Lerp(a.a, b.a, k));
 
     public static LTDescr moveX(GameObject gameObject, float to, float time)
     {
@@ -81,20 +81,20 @@ public class LeanTween
         return Make(gameObject, time, () =>
         {
             float from = t.position.x;
-            return k => { Vector3 p = t.position; p.x = L(from, to, k); t.position = p; };
+            return k => { Vector3 p = t.position; p.x = Lerp(from, to, k); t.position = p; };
         });
     }
 
     public static LTDescr moveX(RectTransform rectTrans, float to, float time) => Make(rectTrans.gameObject, time, () =>
     {
         float from = rectTrans.anchoredPosition.x;
-        return k => rectTrans.anchoredPosition = new Vector2(L(from, to, k), rectTrans.anchoredPosition.y);
+        return k => rectTrans.anchoredPosition = new Vector2(Lerp(from, to, k), rectTrans.anchoredPosition.y);
     });
 
     public static LTDescr move(RectTransform rectTrans, Vector3 to, float time) => Make(rectTrans.gameObject, time, () =>
     {
         Vector2 from = rectTrans.anchoredPosition;
-        return k => rectTrans.anchoredPosition = new Vector2(L(from.x, to.x, k), L(from.y, to.y, k));
+        return k => rectTrans.anchoredPosition = new Vector2(Lerp(from.x, to.x, k), Lerp(from.y, to.y, k));
     });
 
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time) => Scale(gameObject.transform, to, time);
@@ -103,7 +103,7 @@ public class LeanTween
     static LTDescr Scale(Transform t, Vector3 to, float time) => Make(t.gameObject, time, () =>
     {
         Vector3 from = t.localScale;
-        return k => t.localScale = L(from, to, k);
+        return k => t.localScale = Lerp(from, to, k);
     });
 
     // The short way round: the change is brought into -180..180.
@@ -118,12 +118,12 @@ public class LeanTween
     }
 
     public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time) =>
-        Make(gameObject, time, () => k => callOnUpdate(L(from, to, k)));
+        Make(gameObject, time, () => k => callOnUpdate(Lerp(from, to, k)));
 
     public static LTDescr value(GameObject gameObject, Color from, Color to, float time)
     {
         LTDescr d = null;
-        return d = Make(gameObject, time, () => k => d.onUpdateColor?.Invoke(L(from, to, k), d.param));
+        return d = Make(gameObject, time, () => k => d.onUpdateColor?.Invoke(Lerp(from, to, k), d.param));
     }
 
     public static LTDescr delayedCall(float delayTime, Action callback) =>
@@ -132,7 +132,7 @@ public class LeanTween
 
 public class LTDescr
 {
-    const float S = 1.70158f;
+    const float BackOvershoot = 1.70158f;
 
     public int id;
     internal GameObject target;
@@ -155,8 +155,8 @@ public class LTDescr
     public LTDescr setEaseInCubic() => Ease(t => t * t * t);
     public LTDescr setEaseOutCubic() => Ease(t => 1 - (1 - t) * (1 - t) * (1 - t));
     public LTDescr setEaseOutQuad() => Ease(t => 1 - (1 - t) * (1 - t));
-    public LTDescr setEaseInBack() => Ease(t => t * t * ((S + 1) * t - S));
-    public LTDescr setEaseOutBack() => Ease(t => 1 + (S + 1) * (t - 1) * (t - 1) * (t - 1) + S * (t - 1) * (t - 1));
+    public LTDescr setEaseInBack() => Ease(t => t * t * ((BackOvershoot + 1) * t - BackOvershoot));
+    public LTDescr setEaseOutBack() => Ease(t => 1 + (BackOvershoot + 1) * (t - 1) * (t - 1) * (t - 1) + BackOvershoot * (t - 1) * (t - 1));
 }
 
 public class LTSeq
