@@ -7,11 +7,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Drives the host's main scene and reads the game's private state.</summary>
-static class G
+static class Game
 {
 	public static StringWriter Out;
-	public static MainScene S => MainScene.Current;
-	public static GameManager GM => S.GameManager;
+	public static MainScene Scene => MainScene.Current;
+	public static GameManager GM => Scene.GameManager;
 	public static string Phase => Get(GM, "currentPhase").ToString();
 	public static Person NewPerson => (Person)Get(GM, "newPerson");
 	public static Person Desk(int n) => GM.AssistantDesk.GetAssistant((DeskPosition)(n - 1));
@@ -77,6 +77,6 @@ static class G
 				return f.GetValue(o);
 	}
 
-	public static Person P(string name, DemonFaction f = DemonFaction.None) =>
+	public static Person PersonNamed(string name, DemonFaction f = DemonFaction.None) =>
 		new Person { Name = name, IsDemon = f != DemonFaction.None, Faction = f };
 }

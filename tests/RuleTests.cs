@@ -7,11 +7,11 @@ using UnityEngine;
 using Xunit;
 using static DemonFaction;
 using static DeskPosition;
-using static G;
-using E = PersonTrait.SpecialEffect;
+using static Game;
+using Effect = PersonTrait.SpecialEffect;
 using Object = UnityEngine.Object;
 
-// The rules the jobs rest on.
+// The rules that play rests on.
 public class RuleTests
 {
 	[Fact]
@@ -24,7 +24,7 @@ public class RuleTests
 			var got = new List<string>();
 			b.LossThresholdReached += f => got.Add("loss " + f);
 			b.EventThresholdReached += (f, _) => got.Add("event " + f);
-			foreach (char c in hires) b.HirePerson(P("x", c == 'h' ? None : Enum.GetValues<DemonFaction>().First(f => f.ToString()[0] == c)));
+			foreach (char c in hires) b.HirePerson(PersonNamed("x", c == 'h' ? None : Enum.GetValues<DemonFaction>().First(f => f.ToString()[0] == c)));
 			b.OnDayEnded();
 			return string.Join(", ", got);
 		}
@@ -35,9 +35,9 @@ public class RuleTests
 		Assert.Equal("event Blood, event Mind, event None", Check("BBBMMMDhhhhhhhh"));
 	}
 
-	static Person Staff(DemonFaction f, params E[] effects)
+	static Person Staff(DemonFaction f, params Effect[] effects)
 	{
-		Person p = P(f.ToString(), f);
+		Person p = PersonNamed(f.ToString(), f);
 		p.Status = HiringStatus.Hired;
 		p.CV = new CV { DemonTrait = new PersonTrait { Name = "mark", Faction = f == None ? Death : f } };
 		p.CV.Traits.Add(new PersonTrait { Name = "plain" });
@@ -54,11 +54,11 @@ public class RuleTests
 		// Rates over 2000 screenings: a suspicious note, a positive note, the demon trait listed.
 		var cases = new (Person assistant, Person subject, double, double, double)[]
 		{
-			(Staff(None), death, 0.3, 0, 0), (Staff(None), human, 0, 0.3, 0), (Staff(None, E.Backstabber), death, 0, 0, 0),
-			(Staff(Blood, E.PrivateInvestigator), death, 1, 0, 1), (Staff(Blood, E.PrivateInvestigator, E.Backstabber), death, 0, 0, 0),
-			(Staff(Blood), death, 0.7, 0, 0.7), (Staff(Blood), blood, 0, 0.7, 0.3), (Staff(Blood, E.Backstabber), blood, 0, 0, 1),
-			(Staff(Blood), human, 0, 0, 0.2), (Staff(Blood, E.Liar, E.PrivateInvestigator), human, 1, 0.25, 1),
-			(Staff(None, E.Backstabber, E.Recruiter), human, 0, 0.5, 0), (Staff(None, E.Backstabber, E.Useless), human, 0.25, 0.25, 0),
+			(Staff(None), death, 0.3, 0, 0), (Staff(None), human, 0, 0.3, 0), (Staff(None, Effect.Backstabber), death, 0, 0, 0),
+			(Staff(Blood, Effect.PrivateInvestigator), death, 1, 0, 1), (Staff(Blood, Effect.PrivateInvestigator, Effect.Backstabber), death, 0, 0, 0),
+			(Staff(Blood), death, 0.7, 0, 0.7), (Staff(Blood), blood, 0, 0.7, 0.3), (Staff(Blood, Effect.Backstabber), blood, 0, 0, 1),
+			(Staff(Blood), human, 0, 0, 0.2), (Staff(Blood, Effect.Liar, Effect.PrivateInvestigator), human, 1, 0.25, 1),
+			(Staff(None, Effect.Backstabber, Effect.Recruiter), human, 0, 0.5, 0), (Staff(None, Effect.Backstabber, Effect.Useless), human, 0.25, 0.25, 0),
 		};
 		UnityEngine.Random.InitState(7);
 		foreach (var c in cases)
@@ -82,7 +82,7 @@ public class RuleTests
 		Action count = () => appointed++;
 		AssistantDesk.OnAppoint += count;
 		Person a = Staff(None), b = Staff(Mind);
-		desk.SetAssistant(First, P("stranger"));
+		desk.SetAssistant(First, PersonNamed("stranger"));
 		Assert.Equal(0, appointed);
 		Assert.IsType<EmptyPerson>(desk.GetAssistant(First));
 		desk.SetAssistant(First, a);
@@ -108,7 +108,7 @@ public class RuleTests
 			for (int i = 0; i < 200; i++)
 			{
 				backlog.HiredPeople.ToList().ForEach(backlog.Remove);
-				List<Person> people = new[] { None, None, Blood, Death, Mind, Lust, f }.Select((g, k) => P($"<{k}>", g)).ToList();
+				List<Person> people = new[] { None, None, Blood, Death, Mind, Lust, f }.Select((g, k) => PersonNamed($"<{k}>", g)).ToList();
 				people.ForEach(backlog.HirePerson);
 				int before = messages.Count;
 				events.OnFactionThresholdReached(f, backlog.HiredPeople);
@@ -125,7 +125,7 @@ public class RuleTests
 		Assert.True(removed > 100);
 
 		List<string> collected = messages.ToList();
-		TextMeshProUGUI text = S.EventsPanel.transform.Find("Events").GetComponent<TextMeshProUGUI>();
+		TextMeshProUGUI text = Scene.EventsPanel.transform.Find("Events").GetComponent<TextMeshProUGUI>();
 		events.OnFactionThresholdReached(None, backlog.HiredPeople);
 		Assert.StartsWith("<u>Last Day Events</u>:\n", text.text);
 		Assert.All(collected, m => Assert.Contains("- " + m + "\n", text.text));
@@ -158,7 +158,7 @@ public class RuleTests
 	{
 		Player p = Start();
 		ICanvasRaycastFilter Blocker() => Assert.Single(Object.FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.None).OfType<ICanvasRaycastFilter>());
-		Vector2 desk = S.Desks[0].transform.position, accept = S.AcceptButton.transform.position;
+		Vector2 desk = Scene.Desks[0].transform.position, accept = Scene.AcceptButton.transform.position;
 		p.Command("click");
 		ICanvasRaycastFilter first = Blocker();
 		Assert.False(first.IsRaycastLocationValid(desk, null));
@@ -216,7 +216,7 @@ public class RuleTests
 			foreach (DemonFaction f in Enum.GetValues<DemonFaction>())
 				foreach (bool disguised in new[] { true, false })
 				{
-					CV cv = GM.CvDatabase.GenerateCV(P("x", f), disguised);
+					CV cv = GM.CvDatabase.GenerateCV(PersonNamed("x", f), disguised);
 					Assert.Equal(f == None ? cv.DemonTrait.Faction : f, cv.DemonTrait.Faction);
 					Assert.NotEqual(None, cv.DemonTrait.Faction);
 					Assert.Equal(f != None && !disguised, cv.Traits.Contains(cv.DemonTrait));
@@ -236,14 +236,14 @@ public class RuleTests
 		Assert.Contains("Chose empty assistant seat", Log(() => p.Command("drop 3")));
 		Assert.Equal("ChoosingAssistant", Phase);
 		Assert.Same(person, NewPerson);
-		Assert.True(S.DraggableCV.activeSelf); // shown again by PersonGenerated
+		Assert.True(Scene.DraggableCV.activeSelf); // shown again by PersonGenerated
 
 		string log = Log(() =>
 		{
-			S.Desks[0].GetComponent<Drop>().OnDrop(null);
-			S.Desks[1].GetComponent<Drop>().OnDrop(null);
+			Scene.Desks[0].GetComponent<Drop>().OnDrop(null);
+			Scene.Desks[1].GetComponent<Drop>().OnDrop(null);
 			p.Run(2);
-			S.Desks[1].GetComponent<Drop>().OnDrop(null);
+			Scene.Desks[1].GetComponent<Drop>().OnDrop(null);
 			p.Run(2);
 		});
 		Assert.Equal("Mara Quill", Assert.Single(Regex.Matches(log, "Assistant (.*) evaluated")).Groups[1].Value);
@@ -256,7 +256,7 @@ public class RuleTests
 		Player p = Start();
 		Tutorial(p);
 		Build.Set(GM, "currentDay", 4);
-		for (int i = 0; i < 4; i++) GM.Backlog.HirePerson(P("fang", Blood));
+		for (int i = 0; i < 4; i++) GM.Backlog.HirePerson(PersonNamed("fang", Blood));
 		Log(() => Play(p, c => false));
 		Assert.False(EndScreenManager.IsVictory);
 		Assert.Contains("[Result] Game over. The Blood demons have taken over the company.", Out.ToString());

@@ -4,14 +4,15 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using static G;
+using static Game;
 using static TutorialSequence.States;
 using Object = UnityEngine.Object;
 
-// The jobs of GAPS.md part E, played through the host's scene.
-public class JobTests
+// What a player or caller does: the game played through the host's scene, the Testing scenes
+// and the shuffle.
+public class PlayTests
 {
-	static Component UI(string field) => (Component)Get(S.UI, field);
+	static Component UI(string field) => (Component)Get(Scene.UI, field);
 	static string Text(string field, string child) => UI(field).transform.Find(child).GetComponent<TextMeshProUGUI>().text;
 
 	[Fact]
@@ -58,7 +59,7 @@ public class JobTests
 		Assert.Contains("Hour 11:00\nDay 1 of 5", Look(p));
 
 		p.Command("drop 1");
-		S.UI.ClickOnRejected();
+		Scene.UI.ClickOnRejected();
 		for (int i = 0; i < 3; i++) Engine.RunFrame();
 		Assert.False(UI("_bigCV").gameObject.activeSelf);
 		var halves = Object.FindObjectsByType<TornTextureGraphic>(FindObjectsSortMode.None).OrderBy(h => h.name).ToArray();
@@ -108,16 +109,16 @@ public class JobTests
 		Assert.Contains("End of day backlog:Total Hired: 2 ", log);
 		p.Run(5);
 		Assert.Contains("[Time] Hour 10:00\nDay 3 of 5", Look(p));
-		Assert.True(S.EventsPanel.activeSelf);
-		Assert.False(S.DraggableCV.activeSelf);
+		Assert.True(Scene.EventsPanel.activeSelf);
+		Assert.False(Scene.DraggableCV.activeSelf);
 		p.Command("close");
-		Assert.False(S.EventsPanel.activeSelf);
+		Assert.False(Scene.EventsPanel.activeSelf);
 		Assert.Equal("EvaluationgInterview", Phase);
 
 		log = Log(() => Play(p, c => !c.IsDemon, () => Phase == "LastDayEvents"));
 		Assert.Matches(@"End of day backlog:Total Hired: ([4-9]|\d\d) ", log);
 		p.Run(2);
-		Assert.Matches(@"^(<u>Last Day Events</u>:\n- |No events happened since last night\.)", S.EventsPanel.transform.Find("Events").GetComponent<TextMeshProUGUI>().text);
+		Assert.Matches(@"^(<u>Last Day Events</u>:\n- |No events happened since last night\.)", Scene.EventsPanel.transform.Find("Events").GetComponent<TextMeshProUGUI>().text);
 	}
 
 	[Fact]
@@ -159,14 +160,14 @@ public class JobTests
 		Assert.Contains("[Mara Quill] Mara Quill\n[PromoteButton] Promote to HR\n[Henry Webb] Henry Webb - demon\n", Look(p));
 
 		p.Command("details 2");
-		Assert.True(S.UI.CVObjects.activeSelf);
+		Assert.True(Scene.UI.CVObjects.activeSelf);
 		Assert.Equal("Henry Webb", Text("_soloCV", "Name"));
 		Assert.Contains(henry.ModifiedCV.Traits[0].Name, Text("_soloCV", "Traits"));
 		Assert.Same(henry.Portrait, ((PortraitInstance)UI("_soloPortrait")).CurrentPortrait);
 
 		henry.FactionRevealed = true;
 		p.Do("main, list");
-		Assert.Equal(2, S.EmployeeList.transform.childCount);
+		Assert.Equal(2, Scene.EmployeeList.transform.childCount);
 		Assert.Contains("[Henry Webb] Henry Webb - demon (Mind)\n", Look(p));
 		p.Do("promote 2, main");
 		Assert.Same(henry, Desk(2));
@@ -208,7 +209,7 @@ public class JobTests
 			p.Command(command);
 			Assert.Equal((command, state, refused), (command, TutorialSequence.CurrentState, Out.ToString().Contains("The tutorial doesn't let you press there yet.")));
 		}
-		Assert.False(S.TextPanel.activeSelf);
+		Assert.False(Scene.TextPanel.activeSelf);
 	}
 
 	[Theory]
