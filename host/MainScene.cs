@@ -41,8 +41,8 @@ public class MainScene
         list.SetActive(false);
         details.SetActive(false);
 
-        var deskPortraits = new PortraitInstance[4];
-        for (int i = 0; i < 4; i++)
+        var deskPortraits = new PortraitInstance[Desks.Length];
+        for (int i = 0; i < Desks.Length; i++)
         {
             GameObject desk = Desks[i] = UI($"Desk {i + 1}", main.transform, 500 + 200 * i, 980, 160, 160, typeof(Image), typeof(Drop));
             deskPortraits[i] = Portrait(desk);

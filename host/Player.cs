@@ -53,7 +53,7 @@ public class Player
             case "click":
                 PressAt(scene.TextPanel.activeInHierarchy ? Center(scene.TextPanel) : new Vector2(Screen.width / 2, Screen.height / 2), false);
                 break;
-            case "drop" when n >= 1 && n <= 4:
+            case "drop" when n >= 1 && n <= scene.Desks.Length:
                 Drop(scene.DraggableCV, scene.Desks[n - 1]);
                 break;
             case "accept":
@@ -67,7 +67,7 @@ public class Player
                 scene.QuestionPanel.SetActive(true);
                 ui.PlayVoice();
                 break;
-            case "fire" when n >= 1 && n <= 4:
+            case "fire" when n >= 1 && n <= scene.Desks.Length:
                 GameObject desk = scene.Desks[n - 1];
                 if (Press(desk, true) && Press(desk.transform.Find("FireButton").gameObject))
                     desk.GetComponent<AssistantInstance>()._OnFireButtonPressed();
